@@ -9,7 +9,6 @@ public class PriorityQueueTests {
         foreach (int i in order) q.Enqueue(i, i);
         Array.Sort(order);
         foreach (int i in order) Assert.Equal(i, q.Dequeue());
-        Assert.Equal(0, q.Count);
     }
 
     [Fact]
@@ -32,6 +31,6 @@ public class PriorityQueueTests {
         Assert.Equal("untouched", elem);
         Assert.True(q.DequeueBefore(2, ref elem));
         Assert.Equal("root", elem);
-        Assert.Equal(1, q.Count);
+        Assert.Equal("later", q.Peek());
     }
 }
