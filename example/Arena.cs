@@ -103,11 +103,13 @@ public static class Arena {
         Vector3 facing = player.transform.forward, look = controller.maincamera.forward;
         string bars = string.Join("/", display.Bars.Select(bar => Enumerable.Range(0, 8).Count(i =>
             !bar.transform.Find("Backsquares (" + i + ")").GetComponent<SpriteRenderer>().color.Equals(display.OffColor))));
-        BulletScript[] bullets = Engine.Objects.Select(o => o.GetComponent<BulletScript>()).Where(b => b != null).ToArray();
-        string walkers = string.Join(";", Engine.Objects.Select(o => o.GetComponent<Damagable>()).Where(d => d != null)
-            .Select(d => d.Health + "@" + Format(d.transform.position)));
+        BulletScript[] bullets = Live<BulletScript>();
+        string walkers = string.Join(";", Live<Damagable>().Select(d => d.Health + "@" + Format(d.transform.position)));
         return FormattableString.Invariant($"t={Time.time:F2} pos={Format(player.transform.position)} yaw={Math.Atan2(facing.x, facing.z) * 180 / Math.PI:F1} pitch={Math.Atan2(look.y, Math.Sqrt(look.x * look.x + look.z * look.z)) * 180 / Math.PI:F1} weapon={controller.selectedWeapon} charge={controller.charge:F2} bars={bars} bullets={bullets.Length} spent={bullets.Count(b => !b.GetComponent<SpriteRenderer>().enabled)} particles={bullets.Sum(b => b.GetComponent<ParticleSystem>().emitted)} walkers={walkers} killed={controller.killed}");
     }
+
+    // The components of type T on live scene objects.
+    public static T[] Live<T>() where T : Component => Engine.Objects.Select(o => o.GetComponent<T>()).Where(c => c != null).ToArray();
 
     static string Format(Vector3 v) => FormattableString.Invariant($"({v.x:F2},{v.y:F2},{v.z:F2})");
 }

@@ -16,8 +16,8 @@ public class ArenaTests {
     }
 
     static PlayerController Player => GameObject.Find("Player").GetComponent<PlayerController>();
-    static Damagable[] Walkers => Engine.Objects.Select(o => o.GetComponent<Damagable>()).Where(d => d != null).ToArray();
-    static BulletScript[] Bullets => Engine.Objects.Select(o => o.GetComponent<BulletScript>()).Where(b => b != null).ToArray();
+    static Damagable[] Walkers => Arena.Live<Damagable>();
+    static BulletScript[] Bullets => Arena.Live<BulletScript>();
 
     static void Frames(int count, params (string axis, float value)[] held) {
         Input.Axes.Clear();
