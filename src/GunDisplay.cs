@@ -14,8 +14,8 @@ public class GunDisplay : MonoBehaviour {
     private void StuffArray(GameObject bar, out SpriteRenderer[] array) {
         array = new SpriteRenderer[8];
         for (int i = 0; i < 8; i++) {
-            Transform name = bar.transform.Find("Backsquares (" + i + ")");
-            array[i] = name.GetComponent<SpriteRenderer>();
+            Transform square = bar.transform.Find("Backsquares (" + i + ")");
+            array[i] = square.GetComponent<SpriteRenderer>();
         }
     }
 
